@@ -1,9 +1,7 @@
-using Landfall.Haste;
 using Landfall.TABS;
 using System;
 using System.CodeDom;
 using UnityEngine;
-using static UnityEngine.GraphicsBuffer;
 
 public class AddpParticle : MonoBehaviour
 {

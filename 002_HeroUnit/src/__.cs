@@ -2,6 +2,7 @@ using Landfall.TABS.AI.Components;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using SLMA;
 /// <summary>
 /// Homing projectile that steers to a SpellTarget rig while spiralling around it.
 /// </summary>

@@ -2,6 +2,7 @@ using System.Collections;
 using HarmonyLib;
 using BepInEx;
 using UnityEngine;
+using SLMA;
 namespace Neon_Weapons
 {
     [BepInPlugin("NeonWeapons", "modmaker.cc.neonweapons", "1.0.0")]

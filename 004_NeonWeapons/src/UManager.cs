@@ -1,3 +1,4 @@
+using SLMA;
 namespace Neon_Weapons
 {
     //a class to trigger when the game has launched

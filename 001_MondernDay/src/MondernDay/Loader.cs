@@ -35,11 +35,11 @@ namespace MondernDay
             har.PatchAll();
             // The hooks are registered as delegates, so they fire for objects spawned after this
             // point.
-            GOSLMA.EditWeapons.Add(UManager.EditWeapons);
-            GOSLMA.EditClothes.Add(UManager.EditClothes);
-            GOSLMA.EditCombatMoves.Add(UManager.EditCombatMoves);
-            GOSLMA.CodeAfterSpawn.Add(UManager.CodeAfterSpawn);
-            GOSLMA.EditProjectiles.Add(UManager.EditProjectiles);
+            GOSLMA.EditWeapons += UManager.EditWeapons;
+            GOSLMA.EditClothes += UManager.EditClothes;
+            GOSLMA.EditCombatMoves += UManager.EditCombatMoves;
+            GOSLMA.CodeAfterSpawn += UManager.CodeAfterSpawn;
+            GOSLMA.EditProjectiles += UManager.EditProjectiles;
             // FindObjectsOfTypeAll also returns blueprints that are not in the loaded scene.
             foreach (var i in Resources.FindObjectsOfTypeAll<UnitBlueprint>())  
                 UManager.EditBlueprint(i, ogdb);

@@ -8,6 +8,7 @@ using System.Reflection.Emit;
 
 namespace MondernDay
 {
+    using ChineseLibrary = ChineseLibrary.ChineseLibrary;
     /// <summary>
     /// Static hub for the mod. Init registers the faction and its units, EditBlueprint fills in
     /// their stats at load, and the Edit* hooks run for each spawned object.

@@ -7,8 +7,6 @@ using SLMA;
 using System.Collections;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using static LandfallUnitDiscoveryProvider;
-using static SLMA.SLMAPlugin;
 
 namespace HeroUnit
 {
@@ -34,11 +32,11 @@ namespace HeroUnit
             UManager.Init(contentDatabase);
             Harmony harmony = new Harmony(UManager.modname);
             harmony.PatchAll();
-            GOSLMA.EditWeapons.Add(UManager.EditWeapons);
-            GOSLMA.EditClothes.Add(UManager.EditClothes);
-            GOSLMA.EditCombatMoves.Add(UManager.EditCombatMoves);
-            GOSLMA.CodeAfterSpawn.Add(UManager.CodeAfterSpawn);
-            GOSLMA.EditProjectiles.Add(UManager.EditProjectiles);
+            GOSLMA.EditWeapons += UManager.EditWeapons;
+            GOSLMA.EditClothes += UManager.EditClothes;
+            GOSLMA.EditCombatMoves += UManager.EditCombatMoves;
+            GOSLMA.CodeAfterSpawn += UManager.CodeAfterSpawn;
+            GOSLMA.EditProjectiles += UManager.EditProjectiles;
             // Every UnitBlueprint in memory is scanned, including the clones made in Init.
             UnitBlueprint[] allObjectsOfTypeAll = Resources.FindObjectsOfTypeAll<UnitBlueprint>();
             for (int f = 0; f < allObjectsOfTypeAll.Length; f++)

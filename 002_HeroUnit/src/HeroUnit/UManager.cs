@@ -5,17 +5,9 @@ using UnityEngine;
 using DM;
 using HarmonyLib;
 using static ChineseLibrary.ChineseLibrary;
-using DigitalRuby.ThunderAndLightning;
 using System.Security.Policy;
 using UnityEngine.Rendering;
-using Landfall.TABS.AI.Movement;
-using UMod.Plugins.Bootstrap;
-using UnityEngine.Networking;
-using UnityEngine.UIElements;
-using Landfall.TABS.GameMode;
 using FhpSLib;
-using Landfall.Haste;
-using static Landfall.Daisys.AnimationLayersConfig;
 namespace HeroUnit
 {
     public static class UManager

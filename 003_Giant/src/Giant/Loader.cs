@@ -1,6 +1,5 @@
 using BepInEx;
 using Landfall.TABS;
-using Landfall.TABS.AI.Behaviour;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -10,24 +9,15 @@ using System.Reflection.Emit;
 using UnityEngine.UI;
 using System.Diagnostics;
 using System.Runtime.CompilerServices;
-using SFS.Codes;
-using TFBGames;
 using UnityEngine.SceneManagement;
-using SFS.Traits;
 using SLMA;
-using SLMaterials;
 using System.Security.Cryptography;
 using System.Media;
 using System.Security.Policy;
-using DinoForge.Plugin.Code;
 using DM;
 using Landfall.TABS.AI.Components;
-using Landfall.TABS.AI.Components.Generic;
 using Landfall.TABS.AI.Components.Modifiers;
 using Landfall.TABS.AI.Components.Tags;
-using Landfall.TABS.GameplayEvents;
-using Landfall.TABS.GameEntities;
-using Landfall.TABS.Validation;
 
 namespace Giant
 {
@@ -50,7 +40,7 @@ namespace Giant
             yield return new WaitUntil(() => FindObjectOfType<ServiceLocator>() != null);
             yield return new WaitUntil(() => ServiceLocator.GetService<ISaveLoaderService>() != null);
             yield return new WaitForSecondsRealtime(0.3f);
-            SLMAcore.SLMALoader.GetInstance();
+            SLMALoader.GetInstance();
             var ContentDatabase = DM.ContentDatabase.Instance().LandfallContentDatabase;
             UManager.Init(ContentDatabase);
             new Harmony(UManager.modname).PatchAll();

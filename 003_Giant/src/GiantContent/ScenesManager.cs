@@ -1,6 +1,5 @@
 using BepInEx;
-using BepInEx.Configuration;
-using GiantContentDatas.Utils;
+using SLMA;
 using Landfall.TABS;
 using Landfall.TABS.UnitEditor;
 using System;
