@@ -5,14 +5,16 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using BepInEx.Bootstrap;
 using Landfall.TABS;
 using UnityEngine;
 
 Game.Start();
-Chainloader.LoadPlugins(new[] { "MondernDay", "HeroUnit", "Giant", "NeonWeapons" }.Select(n => Path.Combine(AppContext.BaseDirectory, n + ".dll")).ToArray());
+var plugins = new[] { "MondernDay", "HeroUnit", "Giant", "NeonWeapons" }.Select(n => Path.Combine(AppContext.BaseDirectory, n + ".dll")).ToArray();
 if (args.Contains("--bundle-mode-off"))
-    Chainloader.Plugins.Select(p => p.GetType()).First(t => t.FullName == "Neon_Weapons.Loader").GetField("BundleMode").SetValue(null, false);
+    Assembly.LoadFrom(plugins[3]).GetType("Neon_Weapons.Loader").GetField("BundleMode").SetValue(null, false);
+Chainloader.LoadPlugins(plugins);
 if (!Engine.RunUntil(() => Debug.log.Count(l => l.StartsWith("Loaded ") && l.EndsWith(" Successfully")) == 4))
     throw new Exception("The plug-ins did not all load.");
 

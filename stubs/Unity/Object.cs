@@ -91,7 +91,7 @@ namespace UnityEngine
         {
             for (var t = from.GetType(); Array.IndexOf(engineOwned, t) < 0; t = t.BaseType)
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (!f.IsNotSerialized) f.SetValue(to, CopyValue(f.GetValue(from), map));
+                    if ((f.Attributes & FieldAttributes.NotSerialized) == 0) f.SetValue(to, CopyValue(f.GetValue(from), map));
         }
 
         /// <summary>References into the copied hierarchy point to the copies, other Unity objects stay
