@@ -45,7 +45,7 @@ namespace Landfall.TABS
 
     public class CharacterItem : MonoBehaviour
     {
-        public enum UnitBaseRestrictions { None, Humanoid }
+        public enum UnitBaseRestrictions { None }
         public DatabaseEntity Entity = new DatabaseEntity();
     }
 

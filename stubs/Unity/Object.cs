@@ -10,7 +10,7 @@ using System.Runtime.CompilerServices;
 namespace UnityEngine
 {
     [Flags] public enum HideFlags { None = 0, DontSave = 52, HideAndDontSave = 61 }
-    public enum Space { World, Self }
+    public enum Space { World }
 
     public class Object
     {
@@ -91,7 +91,7 @@ namespace UnityEngine
         {
             for (var t = from.GetType(); Array.IndexOf(engineOwned, t) < 0; t = t.BaseType)
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if ((f.Attributes & FieldAttributes.NotSerialized) == 0) f.SetValue(to, CopyValue(f.GetValue(from), map));
+                    if (!f.IsDefined(typeof(NonSerializedAttribute))) f.SetValue(to, CopyValue(f.GetValue(from), map));
         }
 
         /// <summary>References into the copied hierarchy point to the copies, other Unity objects stay
@@ -234,7 +234,6 @@ namespace UnityEngine
         public Vector3 localScale = Vector3.one;
         public Transform parent { get => m_parent; set => SetParent(value); }
         public Transform root => m_parent == null ? this : m_parent.root;
-        public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
         public void SetParent(Transform p)
         {
@@ -254,11 +253,7 @@ namespace UnityEngine
         }
         public Vector3 forward => rotation * new Vector3(0, 0, 1);
         public Vector3 right => rotation * new Vector3(1, 0, 0);
-        public void Rotate(Vector3 eulers, Space relativeTo)
-        {
-            if (relativeTo == Space.World) rotation = Quaternion.Euler(eulers) * rotation;
-            else localRotation = localRotation * Quaternion.Euler(eulers);
-        }
+        public void Rotate(Vector3 eulers, Space relativeTo) => rotation = Quaternion.Euler(eulers) * rotation;
         internal IEnumerable<Transform> Walk() => new[] { this }.Concat(children.ToArray().SelectMany(c => c.Walk()));
     }
 

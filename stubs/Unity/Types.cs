@@ -195,8 +195,8 @@ namespace UnityEngine.SceneManagement
 
 namespace UnityEngine.Rendering
 {
-    public enum BlendMode { Zero = 0, One = 1, SrcAlpha = 5, OneMinusSrcAlpha = 10 }
-    public enum RenderQueue { Geometry = 2000, Transparent = 3000 }
+    public enum BlendMode { SrcAlpha = 5, OneMinusSrcAlpha = 10 }
+    public enum RenderQueue { Transparent = 3000 }
 }
 
 namespace UnityEngine.UI
