@@ -43,7 +43,7 @@ namespace FhpSLib.BundleModCore
         {
             foreach (var go in bundles[name].LoadAllAssets<GameObject>())
             {
-                var table = go.GetComponent<WeaponItem>() ? HelpLibrary.m_weapons : go.GetComponent<PropItem>() ? HelpLibrary.m_characterProps : go.GetComponent<Unit>() ? HelpLibrary.m_unitBases : null;
+                var table = ContentDatabase.Instance().LandfallContentDatabase.TableFor(go);
                 if (table == null) continue;
                 var id = (go.GetComponent<CharacterItem>()?.Entity ?? go.GetComponent<Unit>().Entity).GUID;
                 table[id] = go;

@@ -157,6 +157,10 @@ namespace DM
     {
         internal Dictionary<DatabaseID, GameObject> m_weapons = new Dictionary<DatabaseID, GameObject>(), m_characterProps = new Dictionary<DatabaseID, GameObject>(),
             m_unitBases = new Dictionary<DatabaseID, GameObject>(), m_combatMoves = new Dictionary<DatabaseID, GameObject>(), m_projectiles = new Dictionary<DatabaseID, GameObject>();
+
+        /// <summary>The table a weapon, prop or unit base belongs in; null for anything else.</summary>
+        internal Dictionary<DatabaseID, GameObject> TableFor(GameObject go) =>
+            go.GetComponent<WeaponItem>() ? m_weapons : go.GetComponent<PropItem>() ? m_characterProps : go.GetComponent<Unit>() ? m_unitBases : null;
     }
 
     public class AssetLoader

@@ -217,8 +217,7 @@ namespace Landfall.TABS.Workshop
             foreach (var (id, asset) in ContentDatabase.Instance().AssetLoader.Assets)
                 if (asset is GameObject go)
                 {
-                    var table = go.GetComponent<WeaponItem>() ? db.m_weapons : go.GetComponent<PropItem>() ? db.m_characterProps : go.GetComponent<Unit>() ? db.m_unitBases : null;
-                    table?.TryAdd(id, go);
+                    db.TableFor(go)?.TryAdd(id, go);
                 }
             onDone?.Invoke();
         }
