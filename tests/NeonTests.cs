@@ -22,12 +22,14 @@ public class NeonTests : SessionTest
     }
 
     [Fact]
-    public void Job12_NeonEditWeaponsGivesAMeleeWeaponOnlyTheMaterial()
+    public void Job12_UnitNameReArmedWithAMeleeWeaponHoldsItNeonRed()
     {
         var unit = Session.Spawn("unit name");
-        var hammer = Object.Instantiate(Session.Get<GameObject>("weapons", "Vladhammer"), unit.transform);
-        Neon_Weapons.UManager.EditWeapons(hammer, unit.Team, unit, hammer.GetComponent<MeleeWeapon>(), null, null);
-        Assert.Equal(new[] { "Glow_Neon_Red_212484" }, hammer.Materials());
+        var hammer = Session.Get<GameObject>("weapons", "Vladhammer");
+        var held = unit.unitBlueprint.SetWeapon(unit, unit.Team, hammer, null, HoldingHandler.HandType.rightHand, unit.data.mainRig.transform.rotation, new System.Collections.Generic.List<GameObject>());
+        Assert.Same(held, unit.Right());
+        Assert.StartsWith("Vladhammer", held.name);
+        Assert.Equal(new[] { "Glow_Neon_Red_212484" }, held.Materials());
     }
 
     [Fact]

@@ -155,8 +155,11 @@ namespace MondernDay
                     {
                             (Material)SLMALoader.SDic["materials"]["Glow_Neon_Red_212484"],
                     };
-                range.numberOfObjects = 3;
-                range.spread = 12;
+                if (range != null)
+                {
+                    range.numberOfObjects = 3;
+                    range.spread = 12;
+                }
             }
         }
     }

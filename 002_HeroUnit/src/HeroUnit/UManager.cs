@@ -206,9 +206,11 @@ namespace HeroUnit
             if (unit.unitBlueprint.Entity.Name == "unit name")
             {
                 foreach (MeshRenderer renderer in weapon.GetComponentsInChildren<MeshRenderer>()) renderer.materials = new Material[] { (Material)SLMALoader.SDic["materials"]["Glow_Neon_Red_212484"] };
-                // Assumes the weapon is ranged; range is used without a null check.
-                range.numberOfObjects = 3;
-                range.spread = 12;
+                if (range != null)
+                {
+                    range.numberOfObjects = 3;
+                    range.spread = 12;
+                }
             }
         }
         /// <summary>
