@@ -79,16 +79,15 @@ public class UnitTests : SessionTest
     }
 
     [Fact]
-    public void Job04_TheSummonMovesConditionalEventCallsDelayEventGo()
+    public void Job04_TheSummonMoveSummonsThreeKnightsOfItsTeamAfterTheDelay()
     {
+        int Knights(Team team) => Resources.FindObjectsOfTypeAll<Unit>().Count(u => u.unitBlueprint && u.unitBlueprint.Entity.Name == "UNIT_MEDIEVAL_KNIGHT" && u.Team == team);
         var summon = Session.Spawn("圣骑士", Team.Blue).gameObject.Child("圣骑士召唤(Clone)");
-        int fired = 0;
-        summon.GetComponent<DelayEvent>().delayedEvent.AddListener(() => fired++);
+        var (blue, red) = (Knights(Team.Blue), Knights(Team.Red));
         summon.GetComponent<ConditionalEvent>().events[0].continuousEvent.Invoke();
-        Assert.True(Engine.RunUntil(() => fired == 3, 100));
-
-        int knights = Resources.FindObjectsOfTypeAll<Unit>().Count(u => u.unitBlueprint && u.unitBlueprint.Entity.Name == "UNIT_MEDIEVAL_KNIGHT" && u.Team == Team.Blue);
-        summon.GetComponent<UnitSpawner>().Spawn();
-        Assert.Equal(knights + 1, Resources.FindObjectsOfTypeAll<Unit>().Count(u => u.unitBlueprint && u.unitBlueprint.Entity.Name == "UNIT_MEDIEVAL_KNIGHT" && u.Team == Team.Blue));
+        Assert.Equal(blue, Knights(Team.Blue));
+        Assert.True(Engine.RunUntil(() => Knights(Team.Blue) == blue + 3, 100));
+        Engine.Frame();
+        Assert.Equal((blue + 3, red), (Knights(Team.Blue), Knights(Team.Red)));
     }
 }

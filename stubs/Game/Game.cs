@@ -100,6 +100,8 @@ public static class Game
         missile.upForceOverTimes = new AnimationCurve(new Keyframe(0, 1), new Keyframe(2, 0));
         missile.dragOverTime = new AnimationCurve(new Keyframe(0, 0.1f), new Keyframe(1, 0.5f));
         missile.forceOverTime = new AnimationCurve(new Keyframe(0, 1), new Keyframe(1, 2));
+        var witches = Get("Move_Spawn_witches");
+        witches.GetComponent<DelayEvent>().delayedEvent.AddPersistentListener(witches.GetComponent<UnitSpawner>(), nameof(UnitSpawner.Spawn));
         foreach (var dodge in db.m_combatMoves.Values.SelectMany(m => m.GetComponentsInChildren<DodgeMove>()))
             dodge.moves = new[] { new CombatMoveDataInstance { force = 3000, forceCurve = new AnimationCurve(new Keyframe(0, 1), new Keyframe(0.5f, 0)) } };
     }

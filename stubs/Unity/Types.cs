@@ -156,9 +156,19 @@ namespace UnityEngine.Events
     public class UnityEvent
     {
         [NonSerialized] List<UnityAction> listeners;
+        // Persistent calls, set on a prefab as the editor sets them: they are serialized, so a copy
+        // calls the copy's own target.
+        List<Object> targets = new List<Object>();
+        List<string> methods = new List<string>();
         public void AddListener(UnityAction call) => (listeners ??= new List<UnityAction>()).Add(call);
+        internal void AddPersistentListener(Object target, string method)
+        {
+            targets.Add(target);
+            methods.Add(method);
+        }
         public void Invoke()
         {
+            for (int i = 0; i < targets.Count; i++) targets[i].GetType().GetMethod(methods[i]).Invoke(targets[i], null);
             foreach (var call in listeners?.ToArray() ?? new UnityAction[0]) call();
         }
     }
