@@ -97,11 +97,10 @@ public class GiantTests : SessionTest
     [Fact]
     public void Job09_TheUnitCreatorGetsBundleBasesAndLocksSecretWeapons()
     {
-        var bundle = Bundle("Arena#SecretSword|SecretUnlock\nArena#SecretAxe|SecretUnlock\nTitanBase|Unit\n");
+        var bundle = Bundle("Arena#SecretSword|SecretUnlock\nArena#SecretAxe|SecretUnlock\nWarden|Unit\n");
         GiantContentDatas.Hiddens.LoadAssets(bundle);
-        var titanBase = bundle.LoadAsset<Unit>("TitanBase");
-        titanBase.Entity.Name = "Titan";
-        GiantContentDatas.UnitBasesData.bases.Add(titanBase);
+        var warden = bundle.LoadAsset<Unit>("Warden");
+        GiantContentDatas.UnitBasesData.bases.Add(warden);
         var (sword, axe) = (Session.Get<GameObject>("weapons", "KnightSword").GetComponent<WeaponItem>(), Session.Get<GameObject>("weapons", "Vladhammer").GetComponent<WeaponItem>());
         (sword.Entity.UnlockKey, axe.Entity.UnlockKey) = ("SecretSword", "SecretAxe");
         ServiceLocator.GetService<SaveLoader>().unlockedSecrets.Add("SecretAxe");
@@ -109,8 +108,8 @@ public class GiantTests : SessionTest
         {
             SceneManager.LoadScene("UnitCreator_GamepadUI");
             var added = UnityEngine.Object.FindObjectOfType<UnitEditorManager>().UnitBases.Last();
-            Assert.Equal(("Titan", "MoreContent Custom:Titan"), (added.BaseDisplayName, added.UnitBaseBlueprint.Entity.Name));
-            Assert.Same(titanBase.gameObject, added.UnitBaseBlueprint.UnitBase);
+            Assert.Equal(("Warden", "MoreContent Custom:Warden"), (added.BaseDisplayName, added.UnitBaseBlueprint.Entity.Name));
+            Assert.Same(warden.gameObject, added.UnitBaseBlueprint.UnitBase);
             Engine.Frame();
             UnitEditorWeaponCell Cell(WeaponItem item) => Resources.FindObjectsOfTypeAll<UnitEditorWeaponCell>().Single(c => c.Item == item);
             var locked = Cell(sword);

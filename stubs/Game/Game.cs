@@ -84,7 +84,6 @@ public static class Game
                 var go = AssetBundle.Asset(p[1], p[2]);
                 byName[p[1]] = go;
                 var entity = go.GetComponent<CharacterItem>()?.Entity ?? go.GetComponent<Unit>()?.Entity ?? new DatabaseEntity();
-                entity.Name = p[1];
                 var table = p[0] switch { "weapons" => db.m_weapons, "clothes" => db.m_characterProps, "bases" => db.m_unitBases, "moves" => db.m_combatMoves, "projectiles" => db.m_projectiles, _ => null };
                 if (table == null) continue;
                 table[entity.GUID] = go;

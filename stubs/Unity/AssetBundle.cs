@@ -67,6 +67,9 @@ namespace UnityEngine
                     r.sharedMaterials = Enumerable.Range(0, parts.Length > 1 ? int.Parse(parts[1]) : 1)
                         .Select(i => new Material(Shader.Find("Standard")) { name = name + " " + i }).ToArray();
             }
+            // A unit, weapon or prop carries its database entity under the asset's name.
+            var entity = go.GetComponent<Landfall.TABS.CharacterItem>()?.Entity ?? go.GetComponent<Landfall.TABS.Unit>()?.Entity;
+            if (entity != null) entity.Name = name;
             return go;
         }
     }
