@@ -78,7 +78,7 @@ public class ComponentTests : SessionTest
         Assert.Null(sword.transform.parent);
         Assert.True(unit.api.IsRanged);
         Assert.IsType<KeepRangedDistance>(unit.api.Movement.Single());
-        Assert.Equal(300, bow.GetComponent<RangeWeapon>().maxRange);
+        Assert.Equal((300f, 50f), (unit.Right().GetComponent<RangeWeapon>().maxRange, bow.GetComponent<RangeWeapon>().maxRange));
     }
 
     [Fact]
@@ -97,6 +97,14 @@ public class ComponentTests : SessionTest
         velocity = move.velocity;
         Engine.Frame();
         Assert.NotEqual(velocity, move.velocity);
+
+        var missileUp = Session.Get<GameObject>("projectiles", "P_MagicMissile").GetComponent<MoveTransformMissile>().upTarget;
+        var turned = missileUp.rotation;
+        var second = Session.Spawn("快枪手", Team.Red, 5).Right().GetComponent<RangeWeapon>().Fire(target.data.mainRig).Single();
+        Engine.Frame();
+        var (up, up2) = (shot.GetComponent<追踪>().upTarget, second.GetComponent<追踪>().upTarget);
+        Assert.Equal((shot.transform, second.transform), (up.root, up2.root));
+        Assert.Equal(turned, missileUp.rotation);
     }
 
     [Fact]

@@ -34,9 +34,8 @@ public class HuskarlSwap : Move
             // The flag is private on UnitAPI, so it is set by reflection; the AI reads it once
             // UpdateECSValues runs.
             SLMA.s.SetField<UnitAPI>(unit.api, "m_isRangedUnit", true);
-            // This writes to the shared bow asset, so every later holder of this prefab also gets
-            // a range of 300.
-            bow.GetComponent<RangeWeapon>().maxRange = 300;
+            // This writes to the bow the unit now holds; the shared bow asset keeps its range.
+            unit.holdingHandler.rightObject.GetComponent<RangeWeapon>().maxRange = 300;
             unit.api.UpdateECSValues();
         }
 

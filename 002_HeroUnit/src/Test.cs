@@ -33,9 +33,9 @@ public class Test : ExplosionAddEffect
                 unit.unitBlueprint.MovementComponents = new List<Landfall.TABS.AI.Components.Modifiers.IMovementComponent>() { default(Landfall.TABS.AI.Components.Modifiers.KeepRangedDistance) };
             else
                 unit.unitBlueprint.MovementComponents = new List<Landfall.TABS.AI.Components.Modifiers.IMovementComponent>() { default(Landfall.TABS.AI.Components.Modifiers.KeepPreferredDistance) };
-            // The ranged flag is only ever raised here, never cleared, so a unit already marked
-            // ranged stays ranged with a melee weapon.
-            if(temp.GetComponent<RangeWeapon>())SLMA.s.SetField<UnitAPI>(unit.api, "m_isRangedUnit", true);
+            // The ranged flag follows the new weapon, so a ranged unit given a melee weapon is no
+            // longer ranged.
+            SLMA.s.SetField<UnitAPI>(unit.api, "m_isRangedUnit", (bool)temp.GetComponent<RangeWeapon>());
             // Must run after the blueprint and flag changes so the AI picks up the new movement
             // and range.
             unit.api.UpdateECSValues();

@@ -37,7 +37,7 @@ public class Testeffect : UnitEffectBase
                 unit.unitBlueprint.MovementComponents = new List<Landfall.TABS.AI.Components.Modifiers.IMovementComponent>() { default(Landfall.TABS.AI.Components.Modifiers.KeepPreferredDistance) };
             // Same private ranged flag, set here through the SetField extension on the api object
             // itself.
-            if (temp.GetComponent<RangeWeapon>()) unit.api.SetField("m_isRangedUnit", true);
+            unit.api.SetField("m_isRangedUnit", (bool)temp.GetComponent<RangeWeapon>());
             unit.api.UpdateECSValues();
 
         }

@@ -33,12 +33,12 @@ public class 追踪 : MonoBehaviour
         move= transform.root.GetComponent<MoveTransform>();
         target= transform.root.GetComponent<SpellTarget>();
     }
-     public 追踪()
+    void Awake()
     {
-        // Curves and upTarget are borrowed from the magic missile prefab; the cast throws if that
-        // entry is missing.
+        // Curves are borrowed from the magic missile prefab and its upTarget is copied under this
+        // projectile; the cast throws if that entry is missing.
         MoveTransformMissile missile = ((GameObject)((Dictionary<string, Dictionary<string, object>>)SLMALoader.SDic)["projectiles"]["P_MagicMissile"]).GetComponent<MoveTransformMissile>();
-        upTarget = missile.upTarget;
+        upTarget = Instantiate(missile.upTarget, transform);
         upForceOverRange = missile.upForceOverRange;
         upForceOverTimes = missile.upForceOverTimes;
         dragOverTime = missile.dragOverTime;
