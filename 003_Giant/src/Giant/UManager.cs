@@ -242,10 +242,9 @@ namespace Giant
         public static void LoadAsset()
         {
             AssetBundle bundle;
-            using (Stream bundleStream = Assembly.GetExecutingAssembly().GetManifestResourceStream("giant"))
-            {
-                bundle = AssetBundle.LoadFromStream(bundleStream);
-            }
+            // The bundle reads its assets from this stream, so the stream stays open with it.
+            Stream bundleStream = Assembly.GetExecutingAssembly().GetManifestResourceStream("giant");
+            bundle = AssetBundle.LoadFromStream(bundleStream);
             GiantContentDatas.AddAssetBundle("giants", bundle);
             foreach (UnityEngine.Object i in GiantContentDatas.GetAssetBundle("giants").LoadAllAssets<UnityEngine.Object>())
                 GiantContentDatas.Tools.Debug.LogWarning("load:" + i);

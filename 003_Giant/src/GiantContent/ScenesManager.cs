@@ -96,7 +96,7 @@ namespace GiantContent
             yield return new WaitUntil(() => Resources.FindObjectsOfTypeAll<UnitEditorWeaponCell>().Length > 1);
             foreach(var go in Resources.FindObjectsOfTypeAll<UnitEditorWeaponCell>())
             {
-                go.gameObject.AddComponent<CellMono>();
+                if (!go.GetComponent<CellMono>()) go.gameObject.AddComponent<CellMono>();
             }
         }
     }
