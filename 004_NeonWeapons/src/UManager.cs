@@ -68,12 +68,9 @@ namespace Neon_Weapons
         {
             com = "Bundle Mod Init";
             UnityEngine.AssetBundle my;
-            using (System.IO.Stream manifestResourceStream = System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream("my"))
-            {
-                my = UnityEngine.AssetBundle.LoadFromStream(manifestResourceStream);
-            }
-            // The stream is already disposed here. The bundle was loaded from it inside the using
-            // block, so it must not be read again.
+            System.IO.Stream manifestResourceStream = System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream("my");
+            my = UnityEngine.AssetBundle.LoadFromStream(manifestResourceStream);
+            // The stream stays open: the bundle reads its assets from it when they are loaded.
             if (Loader.BundleMode)
             {
                 FhpSLib.BundleModCore.SLMABundleMod md = FhpSLib.BundleModCore.SLMABundleMod.CreatSLMABundleMod("TestMod", "0.0.1");
