@@ -12,25 +12,31 @@ namespace UnityEngine
 {
     public class AssetBundle : Object
     {
-        readonly List<GameObject> assets = new List<GameObject>();
+        Stream stream;
+        List<GameObject> assets;
 
-        public static AssetBundle LoadFromStream(Stream stream)
+        /// <summary>Like Unity, the bundle reads its stream when its assets are first loaded, so the stream
+        /// must stay open while the bundle is in use.</summary>
+        public static AssetBundle LoadFromStream(Stream stream) => new AssetBundle { stream = stream };
+
+        IEnumerable<GameObject> Assets()
         {
-            var bundle = new AssetBundle();
+            if (assets != null) return assets;
+            var read = new List<GameObject>();
             foreach (var line in new StreamReader(stream).ReadToEnd().Split('\n').Select(l => l.Trim()))
                 if (line.Length > 0 && !line.StartsWith("#"))
                 {
                     var parts = line.Split('|');
-                    bundle.assets.Add(Asset(parts[0], parts.Length > 1 ? parts[1] : ""));
+                    read.Add(Asset(parts[0], parts.Length > 1 ? parts[1] : ""));
                 }
-            return bundle;
+            return assets = read;
         }
 
         public T LoadAsset<T>(string name) where T : Object => LoadAllAssets<T>().FirstOrDefault(a => a.name == name);
 
         /// <summary>The assets of that type; for a component type, that component of each asset that has one.</summary>
         public T[] LoadAllAssets<T>() where T : Object =>
-            assets.Select(g => g is T t ? t : g.GetComponent<T>()).Where(a => a != null).ToArray();
+            Assets().Select(g => g is T t ? t : g.GetComponent<T>()).Where(a => a != null).ToArray();
 
         internal static GameObject Asset(string name, string components)
         {
