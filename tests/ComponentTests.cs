@@ -15,7 +15,7 @@ public class ComponentTests : SessionTest
     static Unit Target(string name, float x) => SLMATool.CreateUnit(name).Spawn(new Vector3(x, 0, 0), Quaternion.identity, Team.Red)[0].GetComponent<Unit>();
 
     [Fact]
-    public void Job05_AddpParticleCopiesTheStormParticlesUnderPoolp()
+    public void AddpParticleCopiesTheStormParticlesUnderPoolp()
     {
         var sword = Session.Spawn("圣骑士").Right();
         Engine.Frame();
@@ -26,7 +26,7 @@ public class ComponentTests : SessionTest
     }
 
     [Fact]
-    public void Job05_TesteffectRearmsTheUnitThatTheSwordHits()
+    public void TesteffectRearmsTheUnitThatTheSwordHits()
     {
         var enemy = Target("hit by the sword", 0);
         var sword = Session.Spawn("圣骑士", Team.Blue).Right();
@@ -40,7 +40,7 @@ public class ComponentTests : SessionTest
     }
 
     [Fact]
-    public void Job05_TestExplosionRearmsWithARangedOrAMeleeWeapon()
+    public void TestExplosionRearmsWithARangedOrAMeleeWeapon()
     {
         var weapons = HelpLibrary.m_weapons;
         try
@@ -63,7 +63,7 @@ public class ComponentTests : SessionTest
     }
 
     [Fact]
-    public void Job05_HuskarlSwapTradesTheWeaponsForTheBow()
+    public void HuskarlSwapTradesTheWeaponsForTheBow()
     {
         var unit = SLMATool.CreateUnit("huskarl", Session.Blueprint("UNIT_MEDIEVAL_KNIGHT")).Spawn(Vector3.zero, Quaternion.identity, Team.Red)[0].GetComponent<Unit>();
         var sword = unit.Right();
@@ -82,7 +82,7 @@ public class ComponentTests : SessionTest
     }
 
     [Fact]
-    public void Job05_TheHomingBulletSteersTowardItsTarget()
+    public void TheHomingBulletSteersTowardItsTarget()
     {
         var target = Session.Spawn("worker", Team.Blue, 30);
         var shot = Session.Spawn("快枪手").Right().GetComponent<RangeWeapon>().Fire(target.data.mainRig).Single();
@@ -108,7 +108,7 @@ public class ComponentTests : SessionTest
     }
 
     [Fact]
-    public void Job05_TryChangeColorbyindexMakesOneSlotTransparent()
+    public void TryChangeColorbyindexMakesOneSlotTransparent()
     {
         var unit = Target("recoloured", -40);
         var body = unit.GetComponent<SkinnedMeshRenderer>();
@@ -125,7 +125,7 @@ public class ComponentTests : SessionTest
     }
 
     [Fact]
-    public void Job06_MondernDayItemRegistry()
+    public void MondernDayItemRegistry()
     {
         var items = Mondern::MondernDay.MyModItems.GetInstance();
         Assert.Same(items, Mondern::MondernDay.MyModItems.GetInstance());
@@ -137,7 +137,7 @@ public class ComponentTests : SessionTest
     }
 
     [Fact]
-    public void Job06_HeroUnitItemRegistry()
+    public void HeroUnitItemRegistry()
     {
         var items = MyModItems.GetInstance();
         Assert.Same(items, MyModItems.GetInstance());

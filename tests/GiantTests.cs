@@ -17,7 +17,7 @@ public class GiantTests : SessionTest
     static AssetBundle Bundle(string text) => AssetBundle.LoadFromStream(new MemoryStream(Encoding.UTF8.GetBytes(text)));
 
     [Fact]
-    public void Job07_GiantLoadsItsBundleAndTheGiantFaction()
+    public void GiantLoadsItsBundleAndTheGiantFaction()
     {
         Assert.Equal("巨人变身", Giant.UManager.GiantMoves.name);
         Assert.Equal("SecretsCore", UnityEngine.Object.FindObjectOfType<ScenesManager>().name);
@@ -47,7 +47,7 @@ public class GiantTests : SessionTest
     }
 
     [Fact]
-    public void Job08_TheSerumTurnsASmallEnemyHumanoidIntoAGiant()
+    public void TheSerumTurnsASmallEnemyHumanoidIntoAGiant()
     {
         var victim = Session.Spawn("worker", Team.Red, 60);
         var serum = Session.Spawn("巨人血清", Team.Blue, 70).Right().GetComponent<RangeWeapon>().Fire(victim.data.mainRig).Single();
@@ -70,7 +70,7 @@ public class GiantTests : SessionTest
     }
 
     [Fact]
-    public void Job08_TheSerumLeavesOtherUnitsAlone()
+    public void TheSerumLeavesOtherUnitsAlone()
     {
         var shot = UnityEngine.Object.Instantiate(MyPool.GetObject("血清"));
         shot.GetComponent<TeamHolder>().team = Team.Blue;
@@ -95,7 +95,7 @@ public class GiantTests : SessionTest
     }
 
     [Fact]
-    public void Job09_TheUnitCreatorGetsBundleBasesAndLocksSecretWeapons()
+    public void TheUnitCreatorGetsBundleBasesAndLocksSecretWeapons()
     {
         var bundle = Bundle("Arena#SecretSword|SecretUnlock\nArena#SecretAxe|SecretUnlock\nWarden|Unit\n");
         GiantContentDatas.Hiddens.LoadAssets(bundle);
@@ -128,7 +128,7 @@ public class GiantTests : SessionTest
     }
 
     [Fact]
-    public void Job10_GiantContentDatasKeepsBundlesAndLogsOnlyInDevMode()
+    public void GiantContentDatasKeepsBundlesAndLogsOnlyInDevMode()
     {
         Assert.Null(GiantContentDatas.GetAssetBundle(null));
         Assert.Null(GiantContentDatas.GetAssetBundle("no such bundle"));

@@ -7,7 +7,7 @@ using Xunit;
 public class NeonTests : SessionTest
 {
     [Fact]
-    public void Job11_NeonWeaponsLoadsItsBundleModAndFaction()
+    public void NeonWeaponsLoadsItsBundleModAndFaction()
     {
         Assert.Contains("TestMod 0.0.1 loaded bundle my", Debug.log);
         var faction = (Faction)SLMATool.SLMADic["faction name"];
@@ -22,7 +22,7 @@ public class NeonTests : SessionTest
     }
 
     [Fact]
-    public void Job12_UnitNameReArmedWithAMeleeWeaponHoldsItNeonRed()
+    public void UnitNameReArmedWithAMeleeWeaponHoldsItNeonRed()
     {
         var unit = Session.Spawn("unit name");
         var hammer = Session.Get<GameObject>("weapons", "Vladhammer");
@@ -33,7 +33,7 @@ public class NeonTests : SessionTest
     }
 
     [Fact]
-    public void Job12_WithBundleModeOffUnitNameGetsTheNeonLoadout()
+    public void WithBundleModeOffUnitNameGetsTheNeonLoadout()
     {
         Neon_Weapons.Loader.BundleMode = false;
         try

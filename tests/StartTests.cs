@@ -6,7 +6,7 @@ using Xunit;
 public class StartTests : SessionTest
 {
     [Fact]
-    public void Job01_TheFourPluginsLoadTogetherAndRegisterTheirFactions()
+    public void TheFourPluginsLoadTogetherAndRegisterTheirFactions()
     {
         foreach (var name in new[] { "Mondern Day", "Hero unit", "Giant", "Neon Weapons" })
             Assert.Contains("Loaded " + name + " Successfully", Debug.log);

@@ -9,7 +9,7 @@ using Xunit;
 public class UnitTests : SessionTest
 {
     [Fact]
-    public void Job02_MondernDayUnitsSpawnWithTheirLoadoutAndTheHooksRun()
+    public void MondernDayUnitsSpawnWithTheirLoadoutAndTheHooksRun()
     {
         int hey = Debug.log.Count(l => l == "Hey");
         var worker = Session.Spawn("worker");
@@ -35,7 +35,7 @@ public class UnitTests : SessionTest
     }
 
     [Fact]
-    public void Job02_PooledCopiesLeaveTheGameOriginalsAlone()
+    public void PooledCopiesLeaveTheGameOriginalsAlone()
     {
         Session.Spawn("M16");
         var original = Session.Get<GameObject>("weapons", "M16").GetComponent<RangeWeapon>();
@@ -50,7 +50,7 @@ public class UnitTests : SessionTest
     }
 
     [Fact]
-    public void Job03_HeroUnitsSpawnWithTheirLoadout()
+    public void HeroUnitsSpawnWithTheirLoadout()
     {
         var paladin = Session.Spawn("圣骑士");
         Assert.Equal(2555, paladin.data.health);
@@ -79,7 +79,7 @@ public class UnitTests : SessionTest
     }
 
     [Fact]
-    public void Job04_TheSummonMoveSummonsThreeKnightsOfItsTeamAfterTheDelay()
+    public void TheSummonMoveSummonsThreeKnightsOfItsTeamAfterTheDelay()
     {
         int Knights(Team team) => Resources.FindObjectsOfTypeAll<Unit>().Count(u => u.unitBlueprint && u.unitBlueprint.Entity.Name == "UNIT_MEDIEVAL_KNIGHT" && u.Team == team);
         var summon = Session.Spawn("圣骑士", Team.Blue).gameObject.Child("圣骑士召唤(Clone)");
