@@ -44,14 +44,14 @@ namespace HeroUnit
 
                 GameObject stormBoom = SLMA.UPool.MyPool.AddObject("圣骑士爆炸", (GameObject)SLMALoader.SDic["explosions"]["E_FireWork"], true, HideFlags.DontSave, null, 0, false);
                 stormBoom.爆炸设置(153, 7, 5);
-                ExplosionAddEffect xplosionAddEffect = stormBoom.AddComponent<ExplosionAddEffect>();
-                xplosionAddEffect.EffectPrefab = ((GameObject)SLMALoader.SDic["effects"]["16_E_Firebat"]).GetComponentInChildren<UnitEffectBase>();
+                ExplosionAddEffect explosionAddEffect = stormBoom.AddComponent<ExplosionAddEffect>();
+                explosionAddEffect.EffectPrefab = ((GameObject)SLMALoader.SDic["effects"]["16_E_Firebat"]).GetComponentInChildren<UnitEffectBase>();
 
                 // Registered before 注册 and 武器设置 so GetObject("圣骑士剑") finds it when the weapon is
                 // assigned.
                 GameObject w = SLMA.UPool.MyPool.AddObject("圣骑士剑", (GameObject)SLMALoader.SDic["weapons"]["KnightSword"], true, HideFlags.DontSave, null, 114514, true);
-                MeleeWeaponAddEffect rangeWeaponAddProjectile = w.AddComponent<MeleeWeaponAddEffect>();
-                rangeWeaponAddProjectile.EffectPrefab = testeffect;
+                MeleeWeaponAddEffect meleeWeaponAddEffect = w.AddComponent<MeleeWeaponAddEffect>();
+                meleeWeaponAddEffect.EffectPrefab = testeffect;
                 AddpParticle p = w.AddComponent<AddpParticle>();
                 p.copy = (GameObject)SLMALoader.SDic["weapons"]["PriestStaff_Storm"];
                 p.color = new Color(1.96f, 1.96f, 0.86f) ;
@@ -59,8 +59,8 @@ namespace HeroUnit
                 // 注册 runs before the weapons are set, and the weapon lines after it read
                 // unit.RightWeapon and unit.LeftWeapon.
                 注册(unit, 2555, 15, 1.25f, 1.5f, 1.35f, "圣骑士", 移动类型.近战);
-                GameObject stormk = SLMA.UPool.MyPool.AddObject("圣骑士踢", (GameObject)SLMALoader.SDic["moves"]["JumpKick_RedJade_L"], true, HideFlags.DontSave, null, 0, false);
-                stormk.GetComponentInChildren<DodgeMove>().forceMultiplier = 3f;
+                GameObject kick = SLMA.UPool.MyPool.AddObject("圣骑士踢", (GameObject)SLMALoader.SDic["moves"]["JumpKick_RedJade_L"], true, HideFlags.DontSave, null, 0, false);
+                kick.GetComponentInChildren<DodgeMove>().forceMultiplier = 3f;
                 UnitSpawner[] u = SLMA.UPool.MyPool.AddObject("圣骑士召唤", (GameObject)SLMALoader.SDic["moves"]["Move_Spawn_witches"], true, HideFlags.DontSave, null, 0, false).GetComponentsInChildren<UnitSpawner>();
                 for (int i = 0; i < u.Length; i++)
                 {
@@ -107,30 +107,30 @@ namespace HeroUnit
                     Material[] m = renderer.materials;
                     for (int i = 0; i < m.Length; i++) if (i == 0) m[i].color = new Color(0.25f, 0.25f, 0.25f);
                 }
-                GameObject qiangK = SLMA.UPool.MyPool.AddObject("快枪手踢", (GameObject)SLMALoader.SDic["moves"]["JumpKick_RedJade_L"], true, HideFlags.DontSave, null, 0, false);
-                qiangK.GetComponentInChildren<DodgeMove>().forceMultiplier = 2f;
+                GameObject kick = SLMA.UPool.MyPool.AddObject("快枪手踢", (GameObject)SLMALoader.SDic["moves"]["JumpKick_RedJade_L"], true, HideFlags.DontSave, null, 0, false);
+                kick.GetComponentInChildren<DodgeMove>().forceMultiplier = 2f;
                 // moves[0] assumes the kick prefab has at least one move entry.
-                qiangK.GetComponentInChildren<DodgeMove>().moves[0].alternateClientForce = 6;
-                GameObject qiangD = SLMA.UPool.MyPool.AddObject("快枪手闪避", (GameObject)SLMALoader.SDic["moves"]["ProjectileDodge_Quickdraw"], true, HideFlags.DontSave, null, 0, false);
-                qiangD.GetComponentInChildren<DodgeMove>().forceMultiplier = 1.15f;
-                qiangD.GetComponentInChildren<Cooldown>().cooldown = .08f;
-                GameObject projecttile = SLMA.UPool.MyPool.AddObject("左轮子弹", (GameObject)SLMALoader.SDic["projectiles"]["P_Winchester"], true, HideFlags.DontSave, null, 1145114, true);
-                projecttile.GetComponentInChildren<ProjectileHit>().setSpeedOnHit = 155f;
-                projecttile.GetComponentInChildren<ProjectileHit>().force = 255f;
+                kick.GetComponentInChildren<DodgeMove>().moves[0].alternateClientForce = 6;
+                GameObject dodge = SLMA.UPool.MyPool.AddObject("快枪手闪避", (GameObject)SLMALoader.SDic["moves"]["ProjectileDodge_Quickdraw"], true, HideFlags.DontSave, null, 0, false);
+                dodge.GetComponentInChildren<DodgeMove>().forceMultiplier = 1.15f;
+                dodge.GetComponentInChildren<Cooldown>().cooldown = .08f;
+                GameObject projectile = SLMA.UPool.MyPool.AddObject("左轮子弹", (GameObject)SLMALoader.SDic["projectiles"]["P_Winchester"], true, HideFlags.DontSave, null, 1145114, true);
+                projectile.GetComponentInChildren<ProjectileHit>().setSpeedOnHit = 155f;
+                projectile.GetComponentInChildren<ProjectileHit>().force = 255f;
                 // 追踪 is added first; the following GetComponentInChildren relies on that to set
                 // its force.
-                projecttile.AddComponent<追踪>();
-                projecttile.GetComponentInChildren<追踪>().force = 114514f;
+                projectile.AddComponent<追踪>();
+                projectile.GetComponentInChildren<追踪>().force = 114514f;
                 注册(unit, 955, 8, 1.5f, 1.5f, 1.15f, "快枪手", 移动类型.远程);
-                GameObject l = SLMA.UPool.MyPool.AddObject("左轮", (GameObject)SLMALoader.SDic["weapons"]["Revolver_Python"], true, HideFlags.DontSave, null, 1145114, true);
-                l.GetComponentInChildren<RangeWeapon>().attackSpeedM = 155;
-                l.GetComponentInChildren<RangeWeapon>().force = 55;
-                l.GetComponentInChildren<RangeWeapon>().maxRange = 15;
-                GameObject gk = SLMA.UPool.MyPool.AddObject("快枪手格挡", (GameObject)SLMALoader.SDic["moves"]["SwordArtParry"], true, HideFlags.DontSave, null, 0, false);
-                gk.GetComponentInChildren<Parry>().parryPower = 555;
-                gk.GetComponentInChildren<Parry>().force = 100;
+                GameObject revolver = SLMA.UPool.MyPool.AddObject("左轮", (GameObject)SLMALoader.SDic["weapons"]["Revolver_Python"], true, HideFlags.DontSave, null, 1145114, true);
+                revolver.GetComponentInChildren<RangeWeapon>().attackSpeedM = 155;
+                revolver.GetComponentInChildren<RangeWeapon>().force = 55;
+                revolver.GetComponentInChildren<RangeWeapon>().maxRange = 15;
+                GameObject parry = SLMA.UPool.MyPool.AddObject("快枪手格挡", (GameObject)SLMALoader.SDic["moves"]["SwordArtParry"], true, HideFlags.DontSave, null, 0, false);
+                parry.GetComponentInChildren<Parry>().parryPower = 555;
+                parry.GetComponentInChildren<Parry>().force = 100;
                 // The bullet is attached to the revolver before the revolver is given to the unit.
-                设置子弹(l, SLMA.UPool.MyPool.GetObject("左轮子弹"));
+                设置子弹(revolver, SLMA.UPool.MyPool.GetObject("左轮子弹"));
                 武器设置(unit, false, SLMA.UPool.MyPool.GetObject("左轮"), null);
                 基础调整(unit.RightWeapon, new Vector3(1, 1, 1), unit.RightWeapon.transform.localPosition, new Vector3(0f, 0f, 180));
                 服装设置(unit, new GameObject[] { SLMA.UPool.MyPool.GetObject("快枪手1"), SLMA.UPool.MyPool.GetObject("快枪手2"), SLMA.UPool.MyPool.GetObject("快枪手3"), SLMA.UPool.MyPool.GetObject("快枪手4"), SLMA.UPool.MyPool.GetObject("快枪手5"), SLMA.UPool.MyPool.GetObject("快枪手6") });
@@ -141,9 +141,9 @@ namespace HeroUnit
             {
                 unit.forceNoRandomSize = true;
                 注册(unit, 955, 8, 1.5f, 1.5f, 1.25f, "114514", 移动类型.远程);
-                GameObject m = SLMA.UPool.MyPool.AddObject("魔法子弹", (GameObject)SLMALoader.SDic["projectiles"]["E_Leg_WizardThrow_Spell"], true, HideFlags.DontSave, null, 114115114, true);
-                m.GetComponentInChildren<AddTargetableEffect>().damageMultiplier = 4f;
-                m.GetComponentInChildren<LineEffects>().widthMultiplier = 5;
+                GameObject spell = SLMA.UPool.MyPool.AddObject("魔法子弹", (GameObject)SLMALoader.SDic["projectiles"]["E_Leg_WizardThrow_Spell"], true, HideFlags.DontSave, null, 114115114, true);
+                spell.GetComponentInChildren<AddTargetableEffect>().damageMultiplier = 4f;
+                spell.GetComponentInChildren<LineEffects>().widthMultiplier = 5;
                 设置子弹(SLMA.UPool.MyPool.AddObject("法杖", (GameObject)SLMALoader.SDic["weapons"]["Leg_WizardStaff"], true, HideFlags.DontSave, null, 1141114, true), SLMA.UPool.MyPool.GetObject("魔法子弹"));
                 // The same pooled staff object is given to both hands.
                 武器设置(unit, true, SLMA.UPool.MyPool.GetObject("法杖"), SLMA.UPool.MyPool.GetObject("法杖"));
