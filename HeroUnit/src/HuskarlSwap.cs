@@ -17,8 +17,6 @@ public class HuskarlSwap : Move
         if (unit)
         {
 
-            var right = unit.holdingHandler.rightObject;
-            var left = unit.holdingHandler.leftObject;
             // Hands must be emptied before SetWeapon, or the new weapon joins whatever is still
             // held.
             unit.holdingHandler.LetGoOfAll();

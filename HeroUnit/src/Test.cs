@@ -16,8 +16,6 @@ public class Test : ExplosionAddEffect
         if (unit)
         {
 
-            var right = unit.holdingHandler.rightObject;
-            var left = unit.holdingHandler.leftObject;
             unit.holdingHandler.LetGoOfAll();
             // Random.Range with ints excludes the upper bound, so the index stays in range; an
             // empty list gives index 0 and throws.

@@ -37,7 +37,7 @@ public class 追踪 : MonoBehaviour
     {
         // Curves are borrowed from the magic missile prefab and its upTarget is copied under this
         // projectile; the cast throws if that entry is missing.
-        MoveTransformMissile missile = ((GameObject)((Dictionary<string, Dictionary<string, object>>)SLMALoader.SDic)["projectiles"]["P_MagicMissile"]).GetComponent<MoveTransformMissile>();
+        MoveTransformMissile missile = ((GameObject)SLMALoader.SDic["projectiles"]["P_MagicMissile"]).GetComponent<MoveTransformMissile>();
         upTarget = Instantiate(missile.upTarget, transform);
         upForceOverRange = missile.upForceOverRange;
         upForceOverTimes = missile.upForceOverTimes;

@@ -233,11 +233,10 @@ namespace HeroUnit
             foreach (Renderer renderer in gameObject.GetComponentsInChildren<Renderer>())
             {
                 Material[] ms =renderer.materials;
-                int i = index;
-                if (i >= 0 && i < ms.Length)
+                if (index >= 0 && index < ms.Length)
                 {
 
-                        ms[i] = ColorMaterial;
+                        ms[index] = ColorMaterial;
                         renderer.materials = ms;
                     
                     break;
