@@ -41,8 +41,8 @@ namespace Giant
             yield return new WaitUntil(() => ServiceLocator.GetService<ISaveLoaderService>() != null);
             yield return new WaitForSecondsRealtime(0.3f);
             SLMALoader.GetInstance();
-            var ContentDatabase = DM.ContentDatabase.Instance().LandfallContentDatabase;
-            UManager.Init(ContentDatabase);
+            var contentDatabase = DM.ContentDatabase.Instance().LandfallContentDatabase;
+            UManager.Init(contentDatabase);
             new Harmony(UManager.modname).PatchAll();
             // Each hook is set to this mod's handler alone when empty, or combined with the
             // handlers already there, so other mods sharing GOSLMA keep theirs; this mod's handler
@@ -55,7 +55,7 @@ namespace Giant
             // FindObjectsOfTypeAll also returns assets that are loaded but not in any scene, so
             // every blueprint already in memory is edited, not only spawned ones.
             foreach (var item in Resources.FindObjectsOfTypeAll<UnitBlueprint>())
-                UManager.EditBlueprint(item, ContentDatabase);
+                UManager.EditBlueprint(item, contentDatabase);
             UnityEngine.Debug.Log("Loaded " + UManager.modname + " Successfully");
             UnityEngine.Debug.Log(UManager.modname + "is made in SFT by NorriRo");
             UnityEngine.Debug.Log(UManager.modder + "wished you a pleasant trip");

@@ -167,7 +167,7 @@ namespace Giant
         public static void Init(LandfallContentDatabase db)
         {
             LoadAsset();
-            AssetBundle bundle2 = GiantContentDatas.GetAssetBundle("giants");
+            AssetBundle bundle = GiantContentDatas.GetAssetBundle("giants");
             // Each pooled move is built only when its key is missing, so Init can run more than
             // once without adding duplicates. The walk move reuses a hover move with its flight
             // force cut to 0.01.
@@ -177,8 +177,8 @@ namespace Giant
             if (!SLMA.UPool.MyPool.GetObject("巨人踩踏")) SLMA.UPool.MyPool.AddObject("巨人踩踏", (GameObject)SDic["moves"]["GiantFootStomp"], true, HideFlags.DontSave, null, -4, true).GetComponentInChildren<DodgeMove>().enabled = false;
             if (!SLMA.UPool.MyPool.GetObject("巨人咬"))
             {
-                GameObject gi = SLMA.UPool.MyPool.AddObject("巨人咬", (GameObject)SDic["moves"]["Vampirebite"], true, HideFlags.DontSave, null, -5, true);
-                DodgeMove DM1 = gi.GetComponent<DodgeMove>();
+                GameObject bite = SLMA.UPool.MyPool.AddObject("巨人咬", (GameObject)SDic["moves"]["Vampirebite"], true, HideFlags.DontSave, null, -5, true);
+                DodgeMove DM1 = bite.GetComponent<DodgeMove>();
                 // Only the first move of the copied bite is changed, and its force is cut to a
                 // third. The extra moves below copy this reduced force and curve, so the division
                 // must run before they are built.
@@ -187,49 +187,49 @@ namespace Giant
                 // The three added DodgeMoves each push one body part (jaw, head, torso) toward an
                 // auto-aimed target with the same force and curve as DM1. They are hidden from the
                 // inspector and from saving.
-                DodgeMove DM2 = gi.AddComponent<DodgeMove>(); DM2.hideFlags = HideFlags.HideAndDontSave; DM2.moves = new CombatMoveDataInstance[] { new CombatMoveDataInstance() { rigidbodyToMove = CombatMoveDataInstance.RigidBodyToMove.Jaw, forceDirection = CombatMoveDataInstance.ForceDirection.ExternalAutoAim, force = DM1.moves[0].force, forceCurve = DM1.moves[0].forceCurve } };
-                DodgeMove DM3 = gi.AddComponent<DodgeMove>(); DM3.hideFlags = HideFlags.HideAndDontSave; DM3.moves = new CombatMoveDataInstance[] { new CombatMoveDataInstance() { rigidbodyToMove = CombatMoveDataInstance.RigidBodyToMove.Head, forceDirection = CombatMoveDataInstance.ForceDirection.ExternalAutoAim, force = DM1.moves[0].force, forceCurve = DM1.moves[0].forceCurve } };
-                DodgeMove DM4 = gi.AddComponent<DodgeMove>(); DM4.hideFlags = HideFlags.HideAndDontSave; DM4.moves = new CombatMoveDataInstance[] { new CombatMoveDataInstance() { rigidbodyToMove = CombatMoveDataInstance.RigidBodyToMove.Torso, forceDirection = CombatMoveDataInstance.ForceDirection.ExternalAutoAim, force = DM1.moves[0].force, forceCurve = DM1.moves[0].forceCurve } };
-                gi.name = "giantbite";
-                gi.hideFlags = HideFlags.HideAndDontSave;
+                DodgeMove DM2 = bite.AddComponent<DodgeMove>(); DM2.hideFlags = HideFlags.HideAndDontSave; DM2.moves = new CombatMoveDataInstance[] { new CombatMoveDataInstance() { rigidbodyToMove = CombatMoveDataInstance.RigidBodyToMove.Jaw, forceDirection = CombatMoveDataInstance.ForceDirection.ExternalAutoAim, force = DM1.moves[0].force, forceCurve = DM1.moves[0].forceCurve } };
+                DodgeMove DM3 = bite.AddComponent<DodgeMove>(); DM3.hideFlags = HideFlags.HideAndDontSave; DM3.moves = new CombatMoveDataInstance[] { new CombatMoveDataInstance() { rigidbodyToMove = CombatMoveDataInstance.RigidBodyToMove.Head, forceDirection = CombatMoveDataInstance.ForceDirection.ExternalAutoAim, force = DM1.moves[0].force, forceCurve = DM1.moves[0].forceCurve } };
+                DodgeMove DM4 = bite.AddComponent<DodgeMove>(); DM4.hideFlags = HideFlags.HideAndDontSave; DM4.moves = new CombatMoveDataInstance[] { new CombatMoveDataInstance() { rigidbodyToMove = CombatMoveDataInstance.RigidBodyToMove.Torso, forceDirection = CombatMoveDataInstance.ForceDirection.ExternalAutoAim, force = DM1.moves[0].force, forceCurve = DM1.moves[0].forceCurve } };
+                bite.name = "giantbite";
+                bite.hideFlags = HideFlags.HideAndDontSave;
                 // The copied vampire-bite behaviour is removed, so this object keeps only the
                 // movement forces set above.
-                GameObject.Destroy(gi.GetComponent<VapireBite>());
-                ConditionalEvent CE = gi.GetComponent<ConditionalEvent>();
+                GameObject.Destroy(bite.GetComponent<VapireBite>());
+                ConditionalEvent conditionalEvent = bite.GetComponent<ConditionalEvent>();
                 // This replaces any events copied from the source move with one event. Its first
                 // condition compares a constant 1 against 1 with Greater, and its second is a
                 // FacesTarget check with value 1.1. When the event fires, it runs DM1, then DM3
                 // (head), then DM2 (jaw). DM4 (torso) is not in this list.
-                CE.events = new ConditionalEventInstance[] { new ConditionalEventInstance() { conditions = new EventCondition[] { new EventCondition() { valueType = EventCondition.ValueType.Constant, value = 1, conditionType = EventCondition.ConditionType.Greater }, new EventCondition() { value = 1.1f, conditionType = EventCondition.ConditionType.FacesTarget } }, moves = new Move[] { DM1, DM3, DM2 } } };
+                conditionalEvent.events = new ConditionalEventInstance[] { new ConditionalEventInstance() { conditions = new EventCondition[] { new EventCondition() { valueType = EventCondition.ValueType.Constant, value = 1, conditionType = EventCondition.ConditionType.Greater }, new EventCondition() { value = 1.1f, conditionType = EventCondition.ConditionType.FacesTarget } }, moves = new Move[] { DM1, DM3, DM2 } } };
             }
             // The last argument is passed through as the faction's numeric id.
-            Faction Giant = CreateFaction("巨人", null, null, 1145144);
-            UnitBlueprint Giant1 = CreateUnit("巨人血清", null, Giant);
+            Faction faction = CreateFaction("巨人", null, null, 1145144);
+            UnitBlueprint serumUnit = CreateUnit("巨人血清", null, faction);
             GameObject Gun = SLMA.UPool.MyPool.AddObject("血清枪", (GameObject)SDic["weapons"]["Vss"], true, HideFlags.DontSave, null, -1, true);
-            GameObject OSpawn = SLMA.UPool.MyPool.AddObject("血清", (GameObject)SDic["projectiles"]["P_Bow"], true, HideFlags.DontSave, null, -2, true);
-            OSpawn.AddComponent<SpinalFluid>();
+            GameObject serum = SLMA.UPool.MyPool.AddObject("血清", (GameObject)SDic["projectiles"]["P_Bow"], true, HideFlags.DontSave, null, -2, true);
+            serum.AddComponent<SpinalFluid>();
             // Both the cooldown and the counter are set to 10, and the magazine holds one round.
             // Each round spawns the serum projectile, which carries the SpinalFluid component.
             Gun.GetComponentInChildren<RangeWeapon>().internalCooldown = 10; Gun.GetComponentInChildren<RangeWeapon>().internalCounter = 10;
-            Gun.GetComponentInChildren<RangeWeapon>().magSize = 1; Gun.GetComponentInChildren<RangeWeapon>().ObjectToSpawn = OSpawn;
-            GameObject Giant3 = SLMA.UPool.MyPool.AddObject("Giant", (GameObject)SDic["bases"]["Humanoid"],true,HideFlags.DontSave,null,-3,true);
+            Gun.GetComponentInChildren<RangeWeapon>().magSize = 1; Gun.GetComponentInChildren<RangeWeapon>().ObjectToSpawn = serum;
+            GameObject giantBase = SLMA.UPool.MyPool.AddObject("Giant", (GameObject)SDic["bases"]["Humanoid"],true,HideFlags.DontSave,null,-3,true);
             
             // The team-colour component is removed so that the material swap below is not
             // recoloured per team.
-            GameObject.Destroy(Giant3.GetComponentInChildren<TeamColor>());
-            foreach (var r in Giant3.GetComponentsInChildren<SkinnedMeshRenderer>())
+            GameObject.Destroy(giantBase.GetComponentInChildren<TeamColor>());
+            foreach (var r in giantBase.GetComponentsInChildren<SkinnedMeshRenderer>())
             {
-                List<Material> Mats2 = new List<Material>();
+                List<Material> woodMaterials = new List<Material>();
                 // Every material slot gets the same wood material, and the slot count of each
                 // renderer stays the same.
-                foreach (var mat in r.materials) Mats2.Add((Material)SDic["materials"]["M_Renaissance_Wood001"]);
-                r.materials = Mats2.ToArray();
+                foreach (var mat in r.materials) woodMaterials.Add((Material)SDic["materials"]["M_Renaissance_Wood001"]);
+                r.materials = woodMaterials.ToArray();
             }
             
-            GiantMoves = bundle2.LoadAsset<GameObject>("巨人变身");
-            GiantFluid = bundle2.LoadAsset<GameObject>("巨人脊髓液");
-            Giant1.RightWeapon = Gun;
-            UnitBlueprint Giant4 = CreateUnit("艾伦野鸽", null, Giant);
+            GiantMoves = bundle.LoadAsset<GameObject>("巨人变身");
+            GiantFluid = bundle.LoadAsset<GameObject>("巨人脊髓液");
+            serumUnit.RightWeapon = Gun;
+            CreateUnit("艾伦野鸽", null, faction);
             
         }
         public static void EditWeapons(GameObject weapon, Team team, Unit unit, MeleeWeapon melee, RangeWeapon range, LandfallContentDatabase db)
@@ -256,8 +256,7 @@ namespace Giant
                 // resolve to the same object.
                 if (game.GetComponent<WeaponItem>() && !HelpLibrary.m_weapons.ContainsKey(game.GetComponent<WeaponItem>().Entity.GUID))
                 {
-                    GameObject game2 = game.gameObject;
-                    GiantContentDatas.Tools.Debug.LogError("Weapon:" + game2.name);
+                    GiantContentDatas.Tools.Debug.LogError("Weapon:" + game.name);
                     Dictionary<DatabaseID, GameObject> Weapons2 = HelpLibrary.m_weapons;
                     Weapons2.Add(game.GetComponentInChildren<WeaponItem>().Entity.GUID, game.gameObject);
                     HelpLibrary.m_weapons = Weapons2;
@@ -271,8 +270,7 @@ namespace Giant
                 }
                 if (game.GetComponent<PropItem>()!=null && !HelpLibrary.m_characterProps.ContainsKey(game.GetComponent<PropItem>().Entity.GUID))
                 {
-                    GameObject game2 = game.gameObject;
-                    GiantContentDatas.Tools.Debug.LogError("Prop:" + game2.name);
+                    GiantContentDatas.Tools.Debug.LogError("Prop:" + game.name);
                     Dictionary<DatabaseID, GameObject> Props = HelpLibrary.m_characterProps;
                     Props.Add(game.GetComponentInChildren<PropItem>().Entity.GUID, game.gameObject);
                     HelpLibrary.m_characterProps = Props;
@@ -283,9 +281,8 @@ namespace Giant
                 // Units are also added to the base list, so they can be used as unit bases.
                 if (game.GetComponent<Unit>() && !HelpLibrary.m_unitBases.ContainsKey(game.GetComponent<Unit>().Entity.GUID))
                 {
-                    GameObject Lib = game.gameObject;
                     GiantContentDatas.UnitBasesData.bases.Add(game.GetComponent<Unit>());
-                    GiantContentDatas.Tools.Debug.LogError("Unit:" + Lib.name);
+                    GiantContentDatas.Tools.Debug.LogError("Unit:" + game.name);
                     Dictionary<DatabaseID, GameObject> unitBases1 = HelpLibrary.m_unitBases;
                     unitBases1.Add(game.GetComponentInChildren<Unit>().Entity.GUID, game.gameObject);
                     HelpLibrary.m_unitBases = unitBases1;
