@@ -61,15 +61,14 @@ namespace GiantContent
             {
                 // GetComponentInChildren also searches this object itself, so the cell, button and
                 // animation found here can sit on the same object that carries this component.
-                GameObject mono = gameObject;
                 // Runs every frame, so a weapon is greyed out again until its secret is unlocked;
                 // once unlocked the cell is left as it is.
-                if (texts.Contains(mono.GetComponentInChildren<UnitEditorWeaponCell>().Item.Entity.UnlockKey) && !ServiceLocator.GetService<ISaveLoaderService>().HasUnlockedSecret(mono.GetComponentInChildren<UnitEditorWeaponCell>().Item.Entity.UnlockKey))
+                if (texts.Contains(GetComponentInChildren<UnitEditorWeaponCell>().Item.Entity.UnlockKey) && !ServiceLocator.GetService<ISaveLoaderService>().HasUnlockedSecret(GetComponentInChildren<UnitEditorWeaponCell>().Item.Entity.UnlockKey))
                 {
-                    mono.GetComponentInChildren<UnitEditorWeaponCell>().weaponTypeIcon.sprite = SLMALoader.SDic["sprites"]["Secret_Icon1"] as Sprite;
-                    mono.GetComponentInChildren<Button>().enabled = false;
-                    mono.GetComponentInChildren<ScaleJiggleAnimation>().enabled = false;
-                    mono.GetComponentInChildren<UnitEditorWeaponCell>().enabled = false;
+                    GetComponentInChildren<UnitEditorWeaponCell>().weaponTypeIcon.sprite = SLMALoader.SDic["sprites"]["Secret_Icon1"] as Sprite;
+                    GetComponentInChildren<Button>().enabled = false;
+                    GetComponentInChildren<ScaleJiggleAnimation>().enabled = false;
+                    GetComponentInChildren<UnitEditorWeaponCell>().enabled = false;
                 }
             }
             public void Start()
@@ -94,9 +93,9 @@ namespace GiantContent
             // Waits until more than one weapon cell exists, so the cells are attached after the
             // editor has built its list rather than on the first frame.
             yield return new WaitUntil(() => Resources.FindObjectsOfTypeAll<UnitEditorWeaponCell>().Length > 1);
-            foreach(var go in Resources.FindObjectsOfTypeAll<UnitEditorWeaponCell>())
+            foreach(var cell in Resources.FindObjectsOfTypeAll<UnitEditorWeaponCell>())
             {
-                if (!go.GetComponent<CellMono>()) go.gameObject.AddComponent<CellMono>();
+                if (!cell.GetComponent<CellMono>()) cell.gameObject.AddComponent<CellMono>();
             }
         }
     }

@@ -35,10 +35,10 @@ public class SpinalFluid : ProjectileHitEffect
         NewUnitBlueprint.Mount = null;
         // One factor, between 1.8 and 2.21, scales size, both random size bounds and health
         // together; for example 2.0 turns a 100 health unit into 100 × 0.9 × 2.0 = 180.
-        var successASS = UnityEngine.Random.Range(1.8f,2.21f);
-        NewUnitBlueprint.sizeMultiplier *= successASS;
-        NewUnitBlueprint.maxSizeRandom *= successASS;
-        NewUnitBlueprint.minSizeRandom *= successASS;
+        var sizeFactor = UnityEngine.Random.Range(1.8f,2.21f);
+        NewUnitBlueprint.sizeMultiplier *= sizeFactor;
+        NewUnitBlueprint.maxSizeRandom *= sizeFactor;
+        NewUnitBlueprint.minSizeRandom *= sizeFactor;
         NewUnitBlueprint.massMultiplier *= 3f;
         NewUnitBlueprint.movementSpeedMuiltiplier *= 1.25f;
         NewUnitBlueprint.attackSpeedMultiplier *= 5f;
@@ -65,7 +65,7 @@ public class SpinalFluid : ProjectileHitEffect
         // Death and vocal sounds are taken from the ancient minotaur blueprint.
         s.SetField<UnitBlueprint>(NewUnitBlueprint, "deathRef", s.GetField<UnitBlueprint>((UnitBlueprint)SLMALoader.SDic["blueprints"]["UNIT_ANCIENT_MINOTAUR"], "deathRef"));
         s.SetField<UnitBlueprint>(NewUnitBlueprint, "vocalRef", s.GetField<UnitBlueprint>((UnitBlueprint)SLMALoader.SDic["blueprints"]["UNIT_ANCIENT_MINOTAUR"], "vocalRef"));
-        NewUnitBlueprint.health = target.unitBlueprint.health * 0.9f * successASS;
+        NewUnitBlueprint.health = target.unitBlueprint.health * 0.9f * sizeFactor;
         NewUnitBlueprint.holdinigWithTwoHands = false;
         List<GameObject> objs = new List<GameObject>();
         // The blueprint's own child objects are kept, and the pooled giant moves and two skeleton
@@ -83,15 +83,15 @@ public class SpinalFluid : ProjectileHitEffect
         GameObject go = NewUnitBlueprint.Spawn(target.data.mainRig.position, target.data.mainRig.rotation, target.Team == Team.Red ? Team.Blue : Team.Red, 1f, null)[0];
         Instantiate(GiantContent.GiantContentDatas.GetAssetBundle("giants").LoadAsset<GameObject>("变身特效"),target.data.mainRig.position,target.data.mainRig.rotation);
         Unit u = go.GetComponentInChildren<Unit>();
-        var AllRigs = target.data.allRigs.AllRigs;
-        var AllRigs1 = u.data.allRigs.AllRigs;
+        var targetRigs = target.data.allRigs.AllRigs;
+        var giantRigs = u.data.allRigs.AllRigs;
         // Copies rotation and velocity rig by rig so the giant continues the victim's pose and
         // motion; this assumes the victim has at least as many rigs as the new unit, since the
         // index comes from the new unit's array.
-        for (int i = 0; i < AllRigs1.Length; i++)
+        for (int i = 0; i < giantRigs.Length; i++)
         {
-            AllRigs1[i].transform.rotation = AllRigs[i].transform.rotation;
-            AllRigs1[i].velocity = AllRigs[i].velocity;
+            giantRigs[i].transform.rotation = targetRigs[i].transform.rotation;
+            giantRigs[i].velocity = targetRigs[i].velocity;
         }
         // Torso and hip get separate random scales so the proportions differ from one giant to the
         // next.
@@ -183,10 +183,10 @@ public class SpinalFluid : ProjectileHitEffect
             // The vampire bite component is removed so only the movement parts of the bite prefab
             // remain.
             UnityEngine.Object.Destroy(bites.GetComponent<VapireBite>());
-            var ccc = bites.GetComponent<ConditionalEvent>();
+            var conditionalEvent = bites.GetComponent<ConditionalEvent>();
             // One event fires above a distance of 1; the second condition is of type Never, and
             // DodgeMove4 is built but not put in the move list.
-            ccc.events = new ConditionalEventInstance[] {
+            conditionalEvent.events = new ConditionalEventInstance[] {
                             new ConditionalEventInstance() {
                                 conditions = new EventCondition[] {
                                     new EventCondition
@@ -294,9 +294,9 @@ namespace GiantContent
                             scences.Add(name[0]);
 						if (secrets.ContainsKey(name[0]))
 						{
-							var cgo = secrets[name[0]].ToList();
-							cgo.Add(currentUnlock.gameObject);
-							secrets[name[0]] = cgo.ToArray();
+							var sceneSecrets = secrets[name[0]].ToList();
+							sceneSecrets.Add(currentUnlock.gameObject);
+							secrets[name[0]] = sceneSecrets.ToArray();
 						}
 						else
 							secrets.Add(name[0], new GameObject[]{currentUnlock.gameObject});
